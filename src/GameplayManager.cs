@@ -143,7 +143,7 @@ public class GameplayManager : MonoBehaviour
 					if (numActivePlayers == 1)
 					{
 						Vector3 characterPos = characterObject.transform.position;
-						playerBoundingBox = new Rect(characterPos.x, characterObject.transform.position.y, characterObject.transform.position.x, characterObject.transform.position.y);
+						playerBoundingBox = new Rect(characterPos.x, characterObject.transform.position.y, 0f, 0f);
 					}
 					else
 					{

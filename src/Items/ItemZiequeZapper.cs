@@ -632,6 +632,110 @@ namespace Items
 namespace Items.ZiequeZapper
 {
     /// <summary>
+    /// One of the zapper's two towers, a child of the zapper. Once risen it charges, fires a spark
+    /// upward and waits for it; when the spark dies the charge passes to the other tower.
+    /// </summary>
+    public class ItemZiequeZapper_Tower : MonoBehaviour
+    {
+        //Local Variables
+        private const int c_iNumFramesCharging = 30;
+        // Shorter than the zapper's own destruction, so the tower's report ends it.
+        private const int c_iNumFramesBreakingDown = 16;
+        private const float c_fSparkClearance = 0.25f;
+
+        public GameObject m_gOSpark;
+        public AudioClip m_SFXDiggingOut;
+
+        // Tower state
+        private bool m_bRightTower = false;
+        private bool m_bCharging = false;
+        private bool m_bBreakingDown = false;
+        private int m_iChargingBeginFrame = 0;
+        private int m_iBreakingDownBeginFrame = 0;
+
+        public void Initialize(bool a_bRightTower)
+        {
+            m_bRightTower = a_bRightTower;
+            m_bCharging = false;
+            m_bBreakingDown = false;
+        }
+
+        void Update()
+        {
+            if (m_bBreakingDown == true)
+            {
+                if (Time.frameCount >= m_iBreakingDownBeginFrame + c_iNumFramesBreakingDown)
+                {
+                    transform.parent.GetComponent<ItemZiequeZapper>().ReceiveChildTowerBreakdown();
+                }
+            }
+            else if (m_bCharging == true)
+            {
+                if (Time.frameCount >= m_iChargingBeginFrame + c_iNumFramesCharging)
+                {
+                    m_bCharging = false;
+                    FireSpark();
+                }
+            }
+        }
+
+        public void BeginCharging()
+        {
+            m_bCharging = true;
+            m_iChargingBeginFrame = Time.frameCount;
+            GetComponent<Animator>().SetTrigger("Charging");
+        }
+
+        /// <summary>
+        /// The spark starts just above the tower's box, facing along the tower's up, so that it
+        /// does not start on the ground it would die on. It stays a child of this tower.
+        /// </summary>
+        private void FireSpark()
+        {
+            BoxCollider2D l_TowerBox = GetComponent<BoxCollider2D>();
+            Vector3 l_v3SparkPos = transform.TransformPoint(new Vector3(l_TowerBox.offset.x, l_TowerBox.offset.y + l_TowerBox.size.y * 0.5f)) + transform.up * c_fSparkClearance;
+
+            GameObject l_gOSpark = Instantiate(m_gOSpark, l_v3SparkPos, transform.rotation) as GameObject;
+            l_gOSpark.transform.parent = transform;
+        }
+
+        /// <summary>
+        /// The spark has died, so the other tower charges, unless the zapper is in its last planted
+        /// frames or this tower is breaking down.
+        /// </summary>
+        public void ReceiveSparkDeathNotice()
+        {
+            ItemZiequeZapper l_Zapper = transform.parent.GetComponent<ItemZiequeZapper>();
+            if (l_Zapper.PlantedTowerDeathCheck() == false && m_bBreakingDown == false)
+            {
+                if (m_bRightTower == true)
+                {
+                    l_Zapper.m_gOLeftTower.GetComponent<ItemZiequeZapper_Tower>().BeginCharging();
+                }
+                else
+                {
+                    l_Zapper.m_gORightTower.GetComponent<ItemZiequeZapper_Tower>().BeginCharging();
+                }
+            }
+        }
+
+        public void BeginBreakingDown()
+        {
+            m_bBreakingDown = true;
+            m_bCharging = false;
+            m_iBreakingDownBeginFrame = Time.frameCount;
+            GetComponent<Animator>().SetTrigger("Break");
+        }
+
+        public void PlayDiggingOutSFX()
+        {
+            audio.Stop();
+            audio.clip = m_SFXDiggingOut;
+            audio.Play();
+        }
+    }
+
+    /// <summary>
     /// Upward-moving electric spark fired by a tower. It can paralyse on hit with 50% probability
     /// and lives for at most 60 frames.
     /// </summary>
