@@ -63,12 +63,13 @@ namespace UnityEngine
 			{
 				float entry;
 				Vector2 normal;
+				Vector2 point = origin;
 				if (Penetration(collider, origin, 0f) > 0f)
 				{
 					entry = 0f;
 					normal = -direction;
 				}
-				else if (!Enter(collider, origin, direction, out entry, out normal))
+				else if (!Enter(collider, origin, direction, out entry, out normal, out point))
 				{
 					continue;
 				}
@@ -76,7 +77,7 @@ namespace UnityEngine
 				{
 					nearest.collider = collider;
 					nearest.distance = entry;
-					nearest.point = origin + direction * entry;
+					nearest.point = point;
 					nearest.normal = normal;
 				}
 			}
@@ -114,13 +115,17 @@ namespace UnityEngine
 			return Mathf.Abs(offset.x) < reach.x && Mathf.Abs(offset.y) < reach.y;
 		}
 
-		/// <summary>Where a ray from outside first enters a collider, and the normal there.</summary>
-		static bool Enter(Collider2D collider, Vector2 origin, Vector2 direction, out float entry, out Vector2 normal)
+		/// <summary>
+		/// Where a ray from outside first enters a collider, and the normal there. A point on a box
+		/// is put on its edge exactly.
+		/// </summary>
+		static bool Enter(Collider2D collider, Vector2 origin, Vector2 direction, out float entry, out Vector2 normal, out Vector2 point)
 		{
 			Vector2 center = collider.worldCenter;
 			BoxCollider2D box = collider as BoxCollider2D;
 			entry = 0f;
 			normal = Vector2.zero;
+			point = origin;
 			if (box == null)
 			{
 				float radius = ((CircleCollider2D)collider).worldRadius;
@@ -129,7 +134,8 @@ namespace UnityEngine
 				float discriminant = b * b - (toOrigin.sqrMagnitude - radius * radius);
 				if (discriminant < 0f) return false;
 				entry = -b - Mathf.Sqrt(discriminant);
-				normal = (origin + direction * entry - center).normalized;
+				point = origin + direction * entry;
+				normal = (point - center).normalized;
 				return entry >= 0f;
 			}
 			Vector2 half = box.worldHalfSize;
@@ -154,6 +160,9 @@ namespace UnityEngine
 				}
 				exit = Mathf.Min(exit, far);
 			}
+			point = origin + direction * entry;
+			if (normal.x != 0f) point.x = center.x + normal.x * half.x;
+			else point.y = center.y + normal.y * half.y;
 			return entry <= exit && entry >= 0f;
 		}
 	}
