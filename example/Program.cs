@@ -82,7 +82,7 @@ namespace Example
 			Debug.Log(string.Format("-- frame {0}: camera at {1}, size {2:F2}", Time.frameCount, camera.transform.position, camera.orthographicSize));
 
 			List<string> labels = new List<string>();
-			foreach (KeyValuePair<Rect, string> label in GUI.labels) labels.Add(label.Value + " at (" + label.Key.x + ", " + label.Key.y + ")");
+			foreach (KeyValuePair<Rect, string> label in GUI.labels) labels.Add(string.Format("{0} at ({1:F1}, {2:F1})", label.Value, label.Key.x, label.Key.y));
 			Debug.Log("   labels: " + string.Join(", ", labels));
 
 			foreach (ItemPrep prep in Object.FindObjectsOfType<ItemPrep>()) Debug.Log(string.Format("   item: {0} at {1}", prep.name, prep.transform.position));

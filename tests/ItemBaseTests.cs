@@ -69,10 +69,8 @@ namespace Gameplay.Tests
 		[Fact]
 		public void AThrownItemHurtsTheFighterItHitsOnce()
 		{
-			Ground();
-			CharacterBase thrower = MatchScene.Fighter("Thrower", 0, new Vector3(-6f, 1f), true);
-			CharacterBase target = MatchScene.Fighter("Target", 1, new Vector3(3f, 1f), false);
-			ItemZiequeZapper zapper = Planted<ItemZiequeZapper>(MatchScene.ZapperPrefab(), -4f);
+			CharacterBase thrower, target;
+			ItemZiequeZapper zapper = ThrowingScene<ItemZiequeZapper>(MatchScene.ZapperPrefab(), out thrower, out target);
 
 			// About 20 units a second: 3.75 x (20 / 20 + 0.25) = 4.6875, spread by 1/32.
 			Hurl(zapper, thrower, new Vector3(1.6f, 1f), new Vector2(20f, 0f));
@@ -87,10 +85,8 @@ namespace Gameplay.Tests
 		[Fact]
 		public void ASlowThrowHurtsByTheFloorOfItsMass()
 		{
-			Ground();
-			CharacterBase thrower = MatchScene.Fighter("Thrower", 0, new Vector3(-6f, 1f), true);
-			CharacterBase target = MatchScene.Fighter("Target", 1, new Vector3(3f, 1f), false);
-			ItemZiequeZapper zapper = Planted<ItemZiequeZapper>(MatchScene.ZapperPrefab(), -4f);
+			CharacterBase thrower, target;
+			ItemZiequeZapper zapper = ThrowingScene<ItemZiequeZapper>(MatchScene.ZapperPrefab(), out thrower, out target);
 			zapper.rigidbody2D.mass = 2f;
 
 			// Mass 2 x 3.75 x the floor of 0.5.

@@ -12,10 +12,8 @@ namespace Gameplay.Tests
 		[Fact]
 		public void SticksToTheRivalsHeadAndMystifiesUntilItBreaks()
 		{
-			Ground();
-			CharacterBase thrower = MatchScene.Fighter("Thrower", 0, new Vector3(-6f, 1f), true);
-			CharacterBase rival = MatchScene.Fighter("Rival", 1, new Vector3(3f, 1f), false);
-			ItemMysticMask mask = Planted<ItemMysticMask>(MatchScene.MaskPrefab(), -4f);
+			CharacterBase thrower, rival;
+			ItemMysticMask mask = ThrowingScene<ItemMysticMask>(MatchScene.MaskPrefab(), out thrower, out rival);
 			Hurl(mask, thrower, new Vector3(1.5f, 1.5f), new Vector2(10f, 0f));
 
 			StepUntil(() => mask.transform.parent != null, 10);

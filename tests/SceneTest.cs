@@ -59,6 +59,15 @@ namespace Gameplay.Tests
 			return item;
 		}
 
+		/// <summary>Ground, a thrower, a target standing at x = 3 and an item lying at x = -4.</summary>
+		protected static T ThrowingScene<T>(GameObject a_Prefab, out CharacterBase a_Thrower, out CharacterBase a_Target) where T : ItemBase
+		{
+			Ground();
+			a_Thrower = MatchScene.Fighter("Thrower", 0, new Vector3(-6f, 1f), true);
+			a_Target = MatchScene.Fighter("Target", 1, new Vector3(3f, 1f), false);
+			return Planted<T>(a_Prefab, -4f);
+		}
+
 		/// <summary>The thrower picks the item up and hurls it from a point with a velocity.</summary>
 		protected static void Hurl(ItemBase a_Item, CharacterBase a_Thrower, Vector3 a_v3From, Vector2 a_v2Velocity)
 		{

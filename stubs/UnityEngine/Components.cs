@@ -79,13 +79,11 @@ namespace UnityEngine
 	{
 		readonly Renderer m_Renderer = new Renderer();
 
-		public bool isPlaying { get; private set; }
-
 		/// <summary>The particles' own renderer, apart from the GameObject's sprite.</summary>
 		public new Renderer renderer { get { return m_Renderer; } }
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void Clear() { }
 	}
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
@@ -75,14 +74,6 @@ namespace UnityEngine
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
-		/// <summary>The unsigned angle between two vectors, in degrees.</summary>
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float m = from.magnitude * to.magnitude;
-			if (m == 0f) return 0f;
-			return Mathf.Acos(Mathf.Clamp((from.x * to.x + from.y * to.y + from.z * to.z) / m, -1f, 1f)) * Mathf.Rad2Deg;
-		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -147,15 +138,11 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
 		// Each edge setter keeps the opposite edge where it was.
 		public float xMin { get { return x; } set { float oldXMax = xMax; x = value; width = oldXMax - x; } }
 		public float yMin { get { return y; } set { float oldYMax = yMax; y = value; height = oldYMax - y; } }
 		public float xMax { get { return x + width; } set { width = value - x; } }
 		public float yMax { get { return y + height; } set { height = value - y; } }
-
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	public static class Mathf
