@@ -71,7 +71,7 @@ namespace Gameplay.Tests
 		}
 
 		[Fact]
-		public void PrepFlysItsFragmentsInThenTurnsIntoTheItem()
+		public void PrepFliesItsFragmentsInThenTurnsIntoTheItem()
 		{
 			ItemPrep prep = Spawn<ItemPrep>(MatchScene.Prep(MatchScene.MaskPrefab()), new Vector3(1f, 3f));
 			Step(16);
