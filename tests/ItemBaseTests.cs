@@ -15,7 +15,8 @@ namespace Gameplay.Tests
 			Ground();
 			GameObject platform = MatchScene.Block("Platform", "Platform", new Vector3(0f, 2f), new Vector2(4f, 0.5f));
 			ItemZiequeZapper zapper = Spawn<ItemZiequeZapper>(MatchScene.ZapperPrefab(), new Vector3(0f, 4f));
-			StepUntil(zapper.IsReadyToPickUp, 60);
+			ItemMysticMask riding = Spawn<ItemMysticMask>(MatchScene.MaskPrefab(), new Vector3(-1.5f, 4f));
+			StepUntil(() => zapper.IsReadyToPickUp() && riding.IsReadyToPickUp(), 60);
 			Assert.InRange(zapper.transform.position.y, 2.5f, 2.75f);
 
 			for (int frame = 0; frame < 10; frame++)
@@ -27,9 +28,10 @@ namespace Gameplay.Tests
 
 			Object.Destroy(platform);
 			Step(2);
-			Assert.False(zapper.IsReadyToPickUp());
-			StepUntil(zapper.IsReadyToPickUp, 60);
+			Assert.False(zapper.IsReadyToPickUp() || riding.IsReadyToPickUp());
+			StepUntil(() => zapper.IsReadyToPickUp() && riding.IsReadyToPickUp(), 60);
 			Assert.InRange(zapper.transform.position.y, 0.25f, 0.5f);
+			Assert.InRange(riding.transform.position.y, 0.25f, 0.5f);
 
 			ItemMysticMask mask = Spawn<ItemMysticMask>(MatchScene.MaskPrefab(), new Vector3(-3f, 1f));
 			int broken = StepUntil(() => mask.GetComponent<Animator>().triggers.Contains("Breaking"), 700);

@@ -506,7 +506,18 @@ namespace Items
 				m_PlatformPrevFramePos = Vector3.zero;
 				m_ItemState = eItemState.eISBirthInactive;
 				m_ParticleSystem.Play();
-				gameObject.GetComponent<BoxCollider2D>().isTrigger = false;
+				BoxCollider2D bc2dBC = gameObject.GetComponent<BoxCollider2D>();
+				if(bc2dBC != null)
+				{
+					bc2dBC.isTrigger = false;
+				}
+
+				CircleCollider2D cc2dCC = gameObject.GetComponent<CircleCollider2D>();
+				if(cc2dCC != null)
+				{
+					cc2dCC.isTrigger = false;
+				}
+
 				rigidbody2D.isKinematic = false;
 			}
 			else
