@@ -174,9 +174,12 @@ public class GameplayManager : MonoBehaviour
 			}
 		}
 
-		camPos = new Vector3 (camPos.x / numActivePlayers, camPos.y / numActivePlayers, -10f);
+		if(isActivePlayersPresent)
+		{
+			camPos = new Vector3 (camPos.x / numActivePlayers, camPos.y / numActivePlayers, -10f);
 
-		m_Camera.UpdateCameraPosition(camPos, playerBoundingBox);
+			m_Camera.UpdateCameraPosition(camPos, playerBoundingBox);
+		}
 	}
 	#endregion
 }

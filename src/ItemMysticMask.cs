@@ -166,6 +166,7 @@ public class ItemMysticMask : ItemBase
 		// Always accepts, so a second pickup just reparents to the new owner.
 		m_ItemState		= eItemState.eISHeldInactive;
 		m_iOwnerPlayer	= a_ItemOwnerID;
+		m_CurrentPlatform = null;
 		
 		m_Animator.SetBool("Active", true);
 

@@ -40,6 +40,12 @@ namespace Gameplay.Tests
 			// Sized to the humans' box alone: the farthest one stands near the edge of the view.
 			Assert.True(camera.camera.WorldToViewportPoint(fighters[0].transform.position).x > 0.9f);
 			Assert.True(camera.camera.WorldToViewportPoint(fighters[2].transform.position).x > 1f);
+
+			// With no human in the match, the camera keeps its place.
+			Engine.Clear();
+			GameplayCamera idle = MatchScene.Gameplay(MatchScene.Manager(new[] { fighters[2] }, new[] { eCMInput.eCMICPU })).m_Camera;
+			Step(1);
+			Assert.Equal(Vector3.zero, idle.transform.position);
 		}
 
 		[Fact]

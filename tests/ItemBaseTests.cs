@@ -42,7 +42,7 @@ namespace Gameplay.Tests
 		[Fact]
 		public void CarriedAtTheHandDroppedWithANewLifeSpanAndHurledByPhysics()
 		{
-			Ground();
+			GameObject ground = Ground();
 			CharacterBase holder = MatchScene.Fighter("Holder", 0, new Vector3(-2f, 1f), false);
 			ItemMysticMask mask = Planted<ItemMysticMask>(MatchScene.MaskPrefab(), 0f);
 			Step(500);
@@ -53,6 +53,10 @@ namespace Gameplay.Tests
 			Assert.Equal("Character", mask.GetComponent<SpriteRenderer>().sortingLayerName);
 			Assert.Equal(-1, mask.GetComponent<SpriteRenderer>().sortingOrder);
 			Assert.False(mask.GetComponent<Animator>().GetBool("Facing Right"));
+			// The ground that it lay on moving on leaves it at the hand.
+			ground.transform.position += Vector3.right;
+			Step(1);
+			Assert.Equal(MatchScene.Hand(holder).position, mask.transform.position);
 
 			mask.DropItem();
 			StepUntil(mask.IsReadyToPickUp, 60);

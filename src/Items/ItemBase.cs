@@ -290,7 +290,7 @@ namespace Items
 								dmg.f_sDDizzyPower = dmg.f_sDAttackPower * 3.0f;
 								dmg.f_sDStunForce = dmg.f_sDAttackPower * 1.0f;
 								dmg.f_sDBlockedStunForce = dmg.f_sDAttackPower * 0.01f;
-								dmg.f_sDBlockedElementalDrain = dmg.f_sDBlockedElementalDrain * 0.3333f;
+								dmg.f_sDBlockedElementalDrain = dmg.f_sDAttackPower * 0.3333f;
 								dmg.eA_sDAilmentType = eAilment.eAilNA;
 								dmg.f_sDAilmentProbability = 0f;
 
@@ -411,7 +411,7 @@ namespace Items
 								dmg.f_sDDizzyPower = dmg.f_sDAttackPower * 3.0f;
 								dmg.f_sDStunForce = dmg.f_sDAttackPower * 1.0f;
 								dmg.f_sDBlockedStunForce = dmg.f_sDAttackPower * 0.01f;
-								dmg.f_sDBlockedElementalDrain = dmg.f_sDBlockedElementalDrain * 0.3333f;
+								dmg.f_sDBlockedElementalDrain = dmg.f_sDAttackPower * 0.3333f;
 								dmg.eA_sDAilmentType = eAilment.eAilNA;
 								dmg.f_sDAilmentProbability = 0f;
 								
@@ -452,17 +452,17 @@ namespace Items
 		{
 			// This seems to scale well to a max on the throw at around two stages, so be sure to use this elsewhere if it becomes useful.
 			float accelSquared = rigidbody2D.velocity.sqrMagnitude;
+			if (accelSquared > ItemBase.c_fMaxAccelThrowDamage)
+			{
+				Debug.Log("Item throw speed exceeded cap with an accel of " + accelSquared.ToString());
+				accelSquared = ItemBase.c_fMaxAccelThrowDamage;
+			}
 			if (accelSquared > ItemBase.c_fLowerAccelThrowCap)
 			{
 				return rigidbody2D.mass * ItemBase.c_fWeightDamageMultiplier * (Mathf.Sqrt(accelSquared) / 20f + 0.25f);
 			}
 			else
 			{
-				if (accelSquared > ItemBase.c_fMaxAccelThrowDamage)
-				{
-					Debug.Log("Item throw speed exceeded cap with an accel of " + accelSquared.ToString());
-					accelSquared = ItemBase.c_fMaxAccelThrowDamage;
-				}
 				float calculatedSpeedFactor = Mathf.Sqrt(accelSquared) * 3f / ItemBase.c_fLowerAccelThrowCap;
 				if (calculatedSpeedFactor < 0.5f)
 				{
@@ -615,6 +615,7 @@ namespace Items
 		{
 			m_ItemState = eItemState.eISHeldInactive;
 			m_iOwnerPlayer = a_ItemOwnerID;
+			m_CurrentPlatform = null;
 
 			m_ParticleSystem.Stop();
 			m_ParticleSystem.Clear();

@@ -354,6 +354,7 @@ namespace Items
 
             // Update owner data
             m_iOwnerPlayer = a_ItemOwnerID;
+            m_CurrentPlatform = null;
 
             // Particle Effects
             m_ParticleSystem.Stop();
@@ -466,7 +467,7 @@ namespace Items
                                 l_TDamageData.f_sDDizzyPower = l_TDamageData.f_sDAttackPower * 3.0f;
                                 l_TDamageData.f_sDStunForce = l_TDamageData.f_sDAttackPower * 1.0f;
                                 l_TDamageData.f_sDBlockedStunForce = l_TDamageData.f_sDAttackPower * 0.01f;
-                                l_TDamageData.f_sDBlockedElementalDrain = l_TDamageData.f_sDBlockedElementalDrain * 0.3333f;
+                                l_TDamageData.f_sDBlockedElementalDrain = l_TDamageData.f_sDAttackPower * 0.3333f;
                                 l_TDamageData.eA_sDAilmentType = ProjectileBase.eAilment.eAilNA;
                                 l_TDamageData.f_sDAilmentProbability = 0.0f;
                                 l_TDamageData.f_sDRandomizeRange = 0.03125f;
@@ -541,8 +542,8 @@ namespace Items
                                 l_TDamageData.f_sDYAxisAtkForce = l_TDamageData.f_sDAttackPower * c_fItemGroundCheckRadius;
                                 l_TDamageData.f_sDDizzyPower = l_TDamageData.f_sDAttackPower * 3.0f;
                                 l_TDamageData.f_sDStunForce = l_TDamageData.f_sDAttackPower * 1.0f;
-                                l_TDamageData.f_sDBlockedStunForce = l_TDamageData.f_sDAttackPower * 0.1f;
-                                l_TDamageData.f_sDBlockedElementalDrain = l_TDamageData.f_sDBlockedElementalDrain * 0.3333f;
+                                l_TDamageData.f_sDBlockedStunForce = l_TDamageData.f_sDAttackPower * 0.01f;
+                                l_TDamageData.f_sDBlockedElementalDrain = l_TDamageData.f_sDAttackPower * 0.3333f;
                                 l_TDamageData.eA_sDAilmentType = ProjectileBase.eAilment.eAilNA;
                                 l_TDamageData.f_sDAilmentProbability = 0.0f;
                                 l_TDamageData.f_sDRandomizeRange = 0.03125f;
