@@ -142,27 +142,23 @@ public class GameplayManager : MonoBehaviour
 					// edges outward.
 					if (numActivePlayers == 1)
 					{
-						Vector3 characterPos = characterObject.transform.position;
-						playerBoundingBox = new Rect(characterPos.x, characterObject.transform.position.y, 0f, 0f);
+						playerBoundingBox = new Rect(characterObject.transform.position.x, characterObject.transform.position.y, 0f, 0f);
 					}
 					else
 					{
 						if (playerBoundingBox.xMin > characterObject.transform.position.x)
 						{
-							Vector3 characterPos = characterObject.transform.position;
-							playerBoundingBox.xMin = characterPos.x;
+							playerBoundingBox.xMin = characterObject.transform.position.x;
 						}
 						
 						if (playerBoundingBox.yMin > characterObject.transform.position.y)
 						{
-							Vector3 characterPos = characterObject.transform.position;
-							playerBoundingBox.yMin = characterPos.y;
+							playerBoundingBox.yMin = characterObject.transform.position.y;
 						}
 						
 						if (playerBoundingBox.xMax < characterObject.transform.position.x)
 						{
-							Vector3 characterPos = characterObject.transform.position;
-							playerBoundingBox.xMax = characterPos.x;
+							playerBoundingBox.xMax = characterObject.transform.position.x;
 						}
 						
 						if (playerBoundingBox.yMax < characterObject.transform.position.y)
