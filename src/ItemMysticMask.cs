@@ -45,7 +45,7 @@ public class ItemMysticMask : ItemBase
 		m_iCurrentTick				= m_iBirthTick;
 
 		// -1 means no owner, so no character's input ID matches and the first hurl may hit anyone.
-		m_iOwnerPlayer				= -1;
+		m_iOwnerPlayer				= c_iOwnerlessID;
 
 		// Zero until AttachToVictim sets it; only read while equipped.
 		m_iBeginWornTick			= 0;
@@ -60,7 +60,7 @@ public class ItemMysticMask : ItemBase
 		// The ground glow draws on the Item layer above the sprite, and it is stopped when picked
 		// up.
 		m_ParticleSystem.renderer.sortingLayerName	= "Item";
-		m_ParticleSystem.renderer.sortingOrder		= 3;
+		m_ParticleSystem.renderer.sortingOrder		= c_iParticleRenderSortingOrder;
 
 		m_ParticleSystem.Play();
 	}

@@ -48,7 +48,7 @@ namespace Items
             m_iBirthTick = Time.frameCount;
             m_iInactiveBeginTick = m_iBirthTick;
             m_iCurrentTick = m_iBirthTick;
-            m_iOwnerPlayer = -1;
+            m_iOwnerPlayer = c_iOwnerlessID;
 
             m_bPlantedDiggingDownComplete = false;
             m_bDiggingSidewaysComplete = false;
@@ -66,7 +66,7 @@ namespace Items
             // The particle renderer shares the "Item" layer at order 3 so it draws over the item
             // sprite.
             m_ParticleSystem.renderer.sortingLayerName = "Item";
-            m_ParticleSystem.renderer.sortingOrder = 3;
+            m_ParticleSystem.renderer.sortingOrder = c_iParticleRenderSortingOrder;
             m_ParticleSystem.Play();
         }
 
