@@ -105,7 +105,7 @@ public class ItemPrep : MonoBehaviour {
 			if(m_iCurrentTick < (m_iBirthTick + c_iFragment1BeginMovingFrame + c_iFragmentMovementLengthFrames))
 			{
 				//Move the icicle towards its final destination on the parent
-				m_TFragment1.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag1, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick) / (float)c_iFragmentMovementLengthFrames);
+				m_TFragment1.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag1, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick) / c_iFragmentMovementLengthFrames);
 			}
 			//If done moving, move to the exact correct position; break out of the LERP
 			else
@@ -123,7 +123,7 @@ public class ItemPrep : MonoBehaviour {
 			if(m_iCurrentTick < (m_iBirthTick + c_iFragment2BeginMovingFrame + c_iFragmentMovementLengthFrames))
 			{
 				//Move the icicle towards its final destination on the parent
-				m_TFragment2.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag2, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick - c_iFragment2BeginMovingFrame) / (float)c_iFragmentMovementLengthFrames);
+				m_TFragment2.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag2, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick - c_iFragment2BeginMovingFrame) / c_iFragmentMovementLengthFrames);
 			}
 			//If done moving, move to the exact correct position; break out of the LERP
 			else
@@ -139,7 +139,7 @@ public class ItemPrep : MonoBehaviour {
 			if(m_iCurrentTick < (m_iBirthTick + c_iFragment3BeginMovingFrame + c_iFragmentMovementLengthFrames))
 			{
 				//Move the icicle towards its final destination on the parent
-				m_TFragment3.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag3, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick - c_iFragment3BeginMovingFrame) / (float)c_iFragmentMovementLengthFrames);
+				m_TFragment3.localPosition = Vector3.Lerp(m_v3LocalOffsetFrag3, Vector3.zero, (float)(m_iCurrentTick - m_iBirthTick - c_iFragment3BeginMovingFrame) / c_iFragmentMovementLengthFrames);
 			}
 			//If done moving, move to the exact correct position; break out of the LERP
 			else
