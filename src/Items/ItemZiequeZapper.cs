@@ -573,14 +573,14 @@ namespace Items
             transform.rotation = Quaternion.identity;
             // Rough initial facing taken from the angle between the item and surface positions. It
             // is replaced below whenever the raycast hits ground.
-            float l_x = Vector2.Angle(transform.position, a_TObject.position);
+            float l_fFacingAngle = Vector2.Angle(transform.position, a_TObject.position);
             Vector3 perp = Vector3.Cross(transform.position, a_TObject.position);
 
             if (perp.z > 0)
             {
-                l_x = 360 - l_x;
+                l_fFacingAngle = 360 - l_fFacingAngle;
             }
-            transform.Rotate(Vector3.forward * l_x);
+            transform.Rotate(Vector3.forward * l_fFacingAngle);
 
            RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector3.down, 1.0f, m_LMGroundedCheck);
 
